@@ -10,7 +10,7 @@ public class Powerup : MonoBehaviour {
 
 	}
 
-	void OnCollision (Collider other) {
+	void OnCollisionEnter2D (Collision2D other) {
 		Destroy(this);
 	}
 }
