@@ -155,6 +155,8 @@ public class JobTests
 		Press("joystick 1 button 2", 3);
 		Assert.True(P(2).tramortito);
 		Assert.False(P(1).tramortito || P(1).attack);
+		Press("AttackAlt_P3", 3);
+		Assert.False(P(3).attack);
 	}
 
 	[Fact]
@@ -372,6 +374,6 @@ public class JobTests
 		GameObject powerup = MatchScene.Find("Powerup");
 		Engine.Touch(P(1).gameObject, powerup);
 		Engine.Step();
-		Assert.Null(powerup.GetComponent<Powerup>());
+		Assert.DoesNotContain(powerup, Engine.scene);
 	}
 }

@@ -11,6 +11,6 @@ public class Powerup : MonoBehaviour {
 	}
 
 	void OnCollisionEnter2D (Collision2D other) {
-		Destroy(this);
+		Destroy(gameObject);
 	}
 }

@@ -208,8 +208,8 @@ public class SimplePlatformController : MonoBehaviour {
 	}
 
 	void FixedUpdate () {	
-		// attackCounter only advances in the hit block below, so attackDuration counts only the
-		// time spent swinging with something in hand.
+		// attackCounter advances on each step of a swing (see below), with or without something in
+		// hand, so every swing ends after attackDuration.
 		if(attackCounter >= attackDuration){
 			attackCounter = 0.00f;
 			attack = false;
@@ -332,6 +332,9 @@ public class SimplePlatformController : MonoBehaviour {
 				}
 		}
 		else{
+			if(attack){
+				attackCounter += Time.fixedDeltaTime;
+			}
 			anim.SetBool("hit", false);
 		}
 
