@@ -20,10 +20,9 @@ public class OminoLanciato : MonoBehaviour {
 		rb2d = GetComponent<Rigidbody2D>();
 	}
 	void Update () {
-		Vector2 tempVelocity = rb2d.velocity;
 		// Once both velocity components are under speedOffset (default 1), the hidden body comes
 		// back at this spot and the copy is removed.
-		if (Mathf.Abs(tempVelocity.x) < speedOffset){
+		if (Mathf.Abs(rb2d.velocity.x) < speedOffset){
 			if(Mathf.Abs(rb2d.velocity.y) < speedOffset){
 				omino.SetActive(true);
 				omino.transform.position = transform.position;

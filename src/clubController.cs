@@ -3,24 +3,20 @@ using UnityEngine;
 public class clubController : MonoBehaviour {
 
     Rigidbody2D rb2d;
-	PolygonCollider2D bx2d;
+	PolygonCollider2D pc2d;
 	public float speedOffset = 1.0f;
 	
 	
 	void Start () {
-	rb2d = GetComponent<Rigidbody2D>() as Rigidbody2D;
-	bx2d = GetComponent<PolygonCollider2D>() as PolygonCollider2D;
+	rb2d = GetComponent<Rigidbody2D>();
+	pc2d = GetComponent<PolygonCollider2D>();
 	
 	}
 	
 	
 	void Update () {
 	
-	Vector2 rbVel;
-   
-	rbVel = rb2d.velocity;
-   
-	if(Mathf.Abs(rbVel.x) < speedOffset)
+	if(Mathf.Abs(rb2d.velocity.x) < speedOffset)
 	{
 		if(Mathf.Abs(rb2d.velocity.y) < speedOffset)
 		{
@@ -31,7 +27,7 @@ public class clubController : MonoBehaviour {
 	        if (groundPoint)
 			{
 			rb2d.isKinematic = true;
-			bx2d.isTrigger = true;
+			pc2d.isTrigger = true;
 				
 			}
 			
@@ -53,7 +49,7 @@ public class clubController : MonoBehaviour {
 		gameObject.layer = LayerMask.NameToLayer("clavaFerma");
 		
 		rb2d.isKinematic = false;
-		bx2d.isTrigger = false;
+		pc2d.isTrigger = false;
 		
 		
 	}
@@ -66,7 +62,7 @@ public class clubController : MonoBehaviour {
 		gameObject.layer = LayerMask.NameToLayer("clavaPickup");
 		
 		rb2d.isKinematic = true;
-		bx2d.isTrigger = true;
+		pc2d.isTrigger = true;
 		
 		
 	}
@@ -80,7 +76,7 @@ public class clubController : MonoBehaviour {
 		gameObject.layer = LayerMask.NameToLayer("clavaLanciata");
 		
 		rb2d.isKinematic = false;
-		bx2d.isTrigger = false;
+		pc2d.isTrigger = false;
 		
 		
 	}
