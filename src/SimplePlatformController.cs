@@ -85,18 +85,18 @@ public class SimplePlatformController : MonoBehaviour {
 	/// empty.
 	/// </summary>
 	void SetController(int playerIndex){
-		int test = 1;
+		int padNumber = 1;
 		string[] joystickNames = Input.GetJoystickNames();
 		for(int i = 0; i < joystickNames.Length; i ++){
 			if(joystickNames[i] != string.Empty){
-				if(test == playerIndex){
-					Debug.Log(test);
+				if(padNumber == playerIndex){
+					Debug.Log(padNumber);
 					jumpButton = "joystick " + (i + 1) + " button " + 0;	//salta (A)
 					moveAxis = "Horizontal_P" + (i + 1);	//muovi
 					attackButton = "joystick " + (i + 1) + " button " + 2;	//attacca (X)
 					launchButton = "joystick " + (i + 1) + " button " + 1;	//lancia
 				}
-				test ++;
+				padNumber ++;
 			}
 		}
 	}
@@ -115,29 +115,26 @@ public class SimplePlatformController : MonoBehaviour {
 		grounded1 = Physics2D.Linecast(transform.position, groundCheck.position, 1 << LayerMask.NameToLayer("Ground"));
 		grounded2 = Physics2D.Linecast(transform.position, groundCheck1.position, 1 << LayerMask.NameToLayer("Ground"));
 		grounded3 = Physics2D.Linecast(transform.position, groundCheck2.position, 1 << LayerMask.NameToLayer("Ground"));
-		RaycastHit2D p1 = Physics2D.Linecast(transform.position, groundCheck.position, 1 << LayerMask.NameToLayer("Player"));
-		RaycastHit2D p2 = Physics2D.Linecast(transform.position, groundCheck1.position, 1 << LayerMask.NameToLayer("Player"));
-		RaycastHit2D p3 = Physics2D.Linecast(transform.position, groundCheck2.position, 1 << LayerMask.NameToLayer("Player"));
-		bool genius1 = p1;
-		bool genius2 = p2;
-		bool genius3 = p3;
-		bool genius = false;
+		RaycastHit2D playerHit1 = Physics2D.Linecast(transform.position, groundCheck.position, 1 << LayerMask.NameToLayer("Player"));
+		RaycastHit2D playerHit2 = Physics2D.Linecast(transform.position, groundCheck1.position, 1 << LayerMask.NameToLayer("Player"));
+		RaycastHit2D playerHit3 = Physics2D.Linecast(transform.position, groundCheck2.position, 1 << LayerMask.NameToLayer("Player"));
+		bool onPlayer = false;
 		// The lines start inside this player, so they can hit its own collider; a hit on itself
 		// does not count as standing on a player.
-		if(genius1 && p1.collider.gameObject != this.gameObject){
-			genius = true;
+		if(playerHit1 && playerHit1.collider.gameObject != this.gameObject){
+			onPlayer = true;
 		}
 		else {
-			if(genius2 && p2.collider.gameObject != this.gameObject){
-				genius = true;
+			if(playerHit2 && playerHit2.collider.gameObject != this.gameObject){
+				onPlayer = true;
 			}
 			else {
-				if(genius3 && p3.collider.gameObject != this.gameObject){
-					genius = true;
+				if(playerHit3 && playerHit3.collider.gameObject != this.gameObject){
+					onPlayer = true;
 				}
 			}
 		}
-		grounded = grounded1 || grounded2 || grounded3 || genius;
+		grounded = grounded1 || grounded2 || grounded3 || onPlayer;
 
 			// Before StartGame, only a jump press counts, and it marks the player as joined.
 			// GetKeyDown throws on an empty or unknown key name, so the catch keeps a player with
@@ -221,8 +218,7 @@ public class SimplePlatformController : MonoBehaviour {
 			rb2d.AddForce(Vector2.right * move * moveForce);
 		}
 
-		Vector2 tempVelocity = rb2d.velocity;
-		if(Mathf.Abs(tempVelocity.x) > maxSpeed) {
+		if(Mathf.Abs(rb2d.velocity.x) > maxSpeed) {
 			// Only x is capped; falling and jumping speed stay unchanged.
 			rb2d.velocity = new Vector2(Mathf.Sign(rb2d.velocity.x) * maxSpeed, rb2d.velocity.y);
 		}
@@ -274,7 +270,6 @@ public class SimplePlatformController : MonoBehaviour {
 				// The integer Range gives -200 to 199, so the drop can fly either way whatever the
 				// facing.
 				rb2dprefab.AddForce((facingRight ? Vector2.right : Vector2.left) * Random.Range(-200, 200) + Vector2.up * 300);
-				clubController temp = prefab_temp.GetComponent<clubController>();
 				hoLaClava = false;
 			}
 			else{
@@ -318,10 +313,10 @@ public class SimplePlatformController : MonoBehaviour {
 				anim.SetBool("hit", true);
 				attackCounter += Time.fixedDeltaTime;
 			
-				Collider2D Player1Collider = Physics2D.OverlapCircle(attackCheck.transform.position, 0.1f, 1 << LayerMask.NameToLayer("Player"));
-				if(Player1Collider != null){
-					SimplePlatformController p1c = Player1Collider.gameObject.GetComponent<SimplePlatformController>();
-					p1c.tramortito = true;
+				Collider2D hitCollider = Physics2D.OverlapCircle(attackCheck.transform.position, 0.1f, 1 << LayerMask.NameToLayer("Player"));
+				if(hitCollider != null){
+					SimplePlatformController hitPlayer = hitCollider.gameObject.GetComponent<SimplePlatformController>();
+					hitPlayer.tramortito = true;
 				
 					if(hoLaClava == true){
 						AudioSource.PlayClipAtPoint(ClubHitSound, audioSource.transform.position);
@@ -349,7 +344,6 @@ public class SimplePlatformController : MonoBehaviour {
 				GameObject prefab_temp = (GameObject)Instantiate(prefabClava, prefab_pos, Quaternion.identity);
 				Rigidbody2D rb2dprefab = prefab_temp.GetComponent<Rigidbody2D>();
 					
-				clubController temp = prefab_temp.GetComponent<clubController>();
 				// A club on the clavaLanciata layer stuns whoever it hits (see
 				// OnCollisionEnter2D).
 				prefab_temp.layer = LayerMask.NameToLayer("clavaLanciata");
@@ -455,8 +449,7 @@ public class SimplePlatformController : MonoBehaviour {
 			gameObject.layer = LayerMask.NameToLayer("Player");
 			
 			Vector3 prefab_pos = transform.position;
-			GameObject prefab_temp = (GameObject)Instantiate(prefabClava, prefab_pos, Quaternion.identity);
-			clubController temp = prefab_temp.GetComponent<clubController>();
+			Instantiate(prefabClava, prefab_pos, Quaternion.identity);
 	}
 
 	void OnTriggerEnter2D (Collider2D coll) {		//se si entra in contatto col trigger di una clava presente sulla mappa mi permette di raccoglierla
@@ -488,7 +481,6 @@ public class SimplePlatformController : MonoBehaviour {
 				PolygonCollider2D PC2d = prefab_temp.GetComponent<PolygonCollider2D>();
 				PC2d.isTrigger = false;
 				rb2dprefab.AddForce((facingRight ? Vector2.right : Vector2.left) * Random.Range(-200, 200) + Vector2.up * 150);
-				clubController temp = prefab_temp.GetComponent<clubController>();
 				hoLaClava = false;
 			}
 
@@ -534,7 +526,6 @@ public class SimplePlatformController : MonoBehaviour {
 								PolygonCollider2D PC2d = prefab_temp.GetComponent<PolygonCollider2D>();
 								PC2d.isTrigger = false;
 								rb2dprefab.AddForce((facingRight ? Vector2.right : Vector2.left) * Random.Range(-200, 200) + Vector2.up * 150);
-								clubController temp = prefab_temp.GetComponent<clubController>();
 								hoLaClava = false;
 								ominoPreso = coll.gameObject;
 								ominoPreso.SetActive(false);
