@@ -5,8 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of the game, each on the example's scene, driven frame by frame.</summary>
-public class JobTests
+/// <summary>One test for each thing the game does, on the example's scene, driven frame by frame.</summary>
+public class GameTests
 {
 	static SimplePlatformController P(int i) { return MatchScene.Find("Player" + i).GetComponent<SimplePlatformController>(); }
 	static GameObject Furnace { get { return MatchScene.Find("Furnace"); } }
